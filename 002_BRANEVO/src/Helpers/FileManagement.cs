@@ -1,0 +1,86 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Net;
+using System.Threading.Tasks;
+using System.IO.Compression;
+using System.Linq;
+using SharpCompress.Archives;
+using SharpCompress.Readers;
+using SharpCompress.Common;
+
+namespace BRANEVO.Helpers
+{
+    public abstract class FileManagement
+    {
+        private WebClient client;
+        public WebClient Client { get => client; set => client = value; }
+        public bool DownloadInProgress;
+
+        public abstract void ManageFileCallback(object sender, AsyncCompletedEventArgs e);
+
+        public abstract void DownloadProgressCallback(object sender, DownloadProgressChangedEventArgs e);
+        public abstract Task AfterExtract(string targetFolder);
+
+
+        public async Task DownloadFile(string url, string path)
+        {
+            DownloadInProgress = true;
+            using (Client = new WebClient())
+            {
+                Client.DownloadFileCompleted += new AsyncCompletedEventHandler(ManageFileCallback);
+                Client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgressCallback);
+                Client.QueryString.Add("path", path);
+                await Client.DownloadFileTaskAsync(new Uri(url), path);
+            }
+            DownloadInProgress = false;
+        }
+
+        public void CancelDownload()
+        {
+            if (!DownloadInProgress) { return; }
+
+
+        }
+
+        public async Task ExtractFiles(string path)
+        {
+            var sections = path.Split("\\");
+            var folderPath = string.Join("\\", sections.Take(sections.Count() - 1).ToArray());
+            if (path.EndsWith(".zip"))
+            {
+                var filename = sections.Last().Split(".").First();
+                var targetFolder = folderPath + "\\" + filename;
+
+                if (!Directory.Exists(targetFolder))
+                {
+                    ZipFile.ExtractToDirectory(path, targetFolder);
+                }
+                await AfterExtract(targetFolder);
+            }
+            else if (path.EndsWith(".tgz"))
+            {
+                using (Stream stream = File.OpenRead(path))
+                using (var reader = ReaderFactory.Open(stream))
+                {
+                    while (reader.MoveToNextEntry())
+                    {
+                        if (!reader.Entry.IsDirectory)
+                        {
+                            reader.WriteEntryToDirectory(folderPath, new ExtractionOptions()
+                            {
+                                ExtractFullPath = true,
+                                Overwrite = true
+                            });
+                        }
+                    }
+                }
+                await AfterExtract(folderPath);
+            }
+
+
+        }
+
+
+    }
+}
