@@ -1,3 +1,4 @@
+using System;
 using BRANEVO.Helpers;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -10,8 +11,10 @@ namespace BRANEVO.Endpoints
     {
         protected static readonly string DOMAIN = "com";
         protected readonly string CLIENT_ID = "YOUR_CLIENT_ID";
-        protected static readonly string BASE_URL = $"https://api.zenrafen.{DOMAIN}";
-        protected static readonly string TOKEN_URL = $"https://auth.zenrafen.{DOMAIN}/realms/public/protocol/openid-connect/token";
+        // ZENRAFEN_URL, when set, points both the API and the token at one server
+        protected static readonly string SERVER_URL = Environment.GetEnvironmentVariable("ZENRAFEN_URL");
+        protected static readonly string BASE_URL = SERVER_URL ?? $"https://api.zenrafen.{DOMAIN}";
+        protected static readonly string TOKEN_URL = (SERVER_URL ?? $"https://auth.zenrafen.{DOMAIN}") + "/realms/public/protocol/openid-connect/token";
 
         public string USER_AGENT = "zenrafen-arcgis-addin";
 

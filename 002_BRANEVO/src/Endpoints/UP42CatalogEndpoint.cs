@@ -37,7 +37,7 @@ namespace BRANEVO.Endpoints
 			return newCatalogSearchInput;
 		}
 
-		public async Task<CollectionResponseV2> GetCollectionsV2(int pageSize = 85)
+		public async Task<CollectionsPaginatedListV2> GetCollectionsV2(int pageSize = 85)
 		{
 			Dictionary<string, object> parameters = new Dictionary<string, object>
 			{
@@ -45,7 +45,7 @@ namespace BRANEVO.Endpoints
 				{"sort","name,asc" },
 				{ "type", "ARCHIVE" }
 			};
-            return JsonConvert.DeserializeObject<CollectionResponseV2>(await httpClient.GetAsync(GET_COLLECTIONS_V2, parameters));
+            return JsonConvert.DeserializeObject<CollectionsPaginatedListV2>(await httpClient.GetAsync(GET_COLLECTIONS_V2, parameters));
         }
 
 		public async Task<CatalogSearchResult> SearchCatalog(CatalogSearchInput catalogSearchParams, string host)

@@ -39,18 +39,17 @@ namespace BRANEVO.Helpers
         public void CancelDownload()
         {
             if (!DownloadInProgress) { return; }
-
-
+            Client.CancelAsync();
         }
 
         public async Task ExtractFiles(string path)
         {
-            var sections = path.Split("\\");
-            var folderPath = string.Join("\\", sections.Take(sections.Count() - 1).ToArray());
+            var sections = path.Split(Path.DirectorySeparatorChar);
+            var folderPath = string.Join(Path.DirectorySeparatorChar, sections.Take(sections.Count() - 1).ToArray());
             if (path.EndsWith(".zip"))
             {
                 var filename = sections.Last().Split(".").First();
-                var targetFolder = folderPath + "\\" + filename;
+                var targetFolder = Path.Combine(folderPath, filename);
 
                 if (!Directory.Exists(targetFolder))
                 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace BRANEVO.Model
 {
-    public class UP42Auth
+    namespace UP42Auth
     {
         public class Token
         {
@@ -17,7 +17,7 @@ namespace BRANEVO.Model
             public string token_type { get; set; }
         }
     }
-    public class UP42Catalog
+    namespace UP42Catalog
     {
         public class CatalogSearchResult
         {
@@ -182,7 +182,7 @@ namespace BRANEVO.Model
 
 
     }
-    public class OrderV2
+    namespace OrderV2
     {
         public class Feature
         {
@@ -243,6 +243,65 @@ namespace BRANEVO.Model
             public List<ResultsPlace> results { get; set; }
             public List<Error> errors { get; private set; }
 
+        }
+    }
+    namespace UP42Storage
+    {
+        public class GetAssetStorageResponse
+        {
+            public List<Content> content { get; set; }
+            public Pageable pageable { get; set; }
+            public long totalPages { get; set; }
+        }
+        public class Pageable
+        {
+            public int pageNumber { get; set; }
+        }
+        public class Content
+        {
+            public string id { get; set; }
+            public string name { get; set; }
+            public DateTime createdAt { get; set; }
+            public string workspaceId { get; set; }
+            public Order order { get; set; }
+            public string source { get; set; }
+            public long size { get; set; }
+            public string contentType { get; set; }
+            public string collectionName { get; set; }
+            public string producerName { get; set; }
+        }
+        public class Order
+        {
+            public string id { get; set; }
+        }
+        public class DownloadStorageAssetResponse
+        {
+            public string url { get; set; }
+        }
+    }
+    namespace UP42CollectionsV2
+    {
+        public class CollectionsPaginatedListV2
+        {
+            public List<Content> content { get; set; }
+        }
+        public class Content
+        {
+            public string name { get; set; }
+            public string title { get; set; }
+            public string type { get; set; }
+            public List<Provider> providers { get; set; }
+            public List<DataProduct> dataProducts { get; set; }
+        }
+        public class Provider
+        {
+            public string name { get; set; }
+            public List<string> roles { get; set; }
+        }
+        public class DataProduct
+        {
+            public string id { get; set; }
+            public string title { get; set; }
         }
     }
 
