@@ -1,21 +1,17 @@
-using ArcGIS.Core.Data;
 using ArcGIS.Desktop.Framework.Threading.Tasks;
 using ArcGIS.Desktop.Mapping;
 using System.Collections.Generic;
 using System;
 using System.Net.Http;
 using BRANEVO.Model.UP42Auth;
-using BRANEVO.Model.UP42Jobs;
 using BRANEVO.Model.UP42Storage;
 using BRANEVO.Endpoints;
 using UP42AddIn.ViewModel.Commands;
 using UP42AddIn.ViewModel.Helpers;
-using ArcGIS.Desktop.Catalog;
 using System.IO;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Data;
-using BRANEVO.Util;
 using UP42AddIn.View;
 using System.Threading.Tasks;
 
@@ -229,6 +225,8 @@ namespace UP42AddIn.ViewModel
                     });
                 }
             }
+            // Assets already on disk show their own thumbnail.
+            IdentifyDownloadedAssets();
             CurrentListIndicator = string.Format("Page {0} of {1}",ListCursor+1,totalPages);
             // Turns the pane back on after the date setters or paging turned it off.
             DockpaneVisibilityPrev = true;

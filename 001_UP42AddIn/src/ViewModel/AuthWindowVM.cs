@@ -8,7 +8,6 @@ using ArcGIS.Desktop.Framework.Threading.Tasks;
 using ArcGIS.Desktop.Framework;
 using System.IO;
 using System.Net.Http;
-using BRANEVO.Model.UP42Jobs;
 using ArcGIS.Desktop.Framework.Contracts;
 using ArcGIS.Desktop.Framework.Dialogs;
 

@@ -7,10 +7,10 @@ using UP42AddIn.View;
 using System.Windows;
 using ArcGIS.Core.Geometry;
 using ArcGIS.Desktop.Mapping;
-using BRANEVO.Model.UP42Jobs;
 using System.Diagnostics;
 using System.Net.Http;
 using ArcGIS.Desktop.Framework.Threading.Tasks;
+using System.Runtime.CompilerServices;
 
 namespace UP42AddIn.ViewModel
 {
@@ -201,7 +201,7 @@ namespace UP42AddIn.ViewModel
         /// Raises the <see cref="PropertyChanged" /> event
         /// </summary>
         /// <param name="property_name">The name of the property that has changed</param>
-        public void OnPropertyChanged(string property_name)
+        public void OnPropertyChanged([CallerMemberName] string property_name = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(property_name));
         }

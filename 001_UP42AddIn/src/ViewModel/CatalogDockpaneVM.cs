@@ -10,7 +10,6 @@ using ArcGIS.Desktop.Framework.Dialogs;
 using ArcGIS.Desktop.Framework.Contracts;
 using ArcGIS.Desktop.Layouts;
 using ArcGIS.Desktop.Mapping;
-using ArcGIS.Desktop.Framework.Utilities;
 using ArcGIS.Desktop.Framework.Threading.Tasks;
 using ArcGIS.Core.Geometry;
 using ArcGIS.Core.CIM;
@@ -20,13 +19,12 @@ using UP42AddIn.ViewModel.Commands;
 using UP42AddIn.ViewModel.Helpers;
 
 using BRANEVO.Endpoints;
-using BRANEVO.Model.UP42AuthV2;
+using BRANEVO.Model.UP42Auth;
 using BRANEVO.Model.UP42Catalog;
 using BRANEVO.Model.UP42CollectionsV2;
 using Microsoft.Win32;
 using System.Runtime.CompilerServices;
 using System.IO;
-using BRANEVO.Exceptions;
 
 namespace UP42AddIn.ViewModel
 {
@@ -551,6 +549,8 @@ namespace UP42AddIn.ViewModel
                     GlobalInstance.InfoMessage = $"An error occurred: {exc.Message}";
                     InfoWindow();
                 }
+                // A new list tells the bound view that the titles changed.
+                CollectionTitles = new List<string>(CollectionTitles);
             }
         }
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System;
 using ArcGIS.Core.Geometry;
 using ArcGIS.Core.Internal.Geometry;
-using Xceed.Wpf.Toolkit;
 using System.Threading.Tasks;
 
 namespace UP42AddIn.ViewModel.Helpers

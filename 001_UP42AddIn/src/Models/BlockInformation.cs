@@ -1,0 +1,6 @@
+namespace UP42.Core.CatalogModels.Api.Response
+{
+    public class BlockInformation
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows;
+
+namespace UP42AddIn.View
+{
+    /// <summary>
+    /// Interaction logic for InfoWindow.xaml
+    /// </summary>
+    public partial class InfoWindow : Window
+    {
+        public InfoWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Windows.Input;
+
+namespace UP42AddIn.ViewModel.Commands
+{
+    public class AssetsOpenAuthWindow : ICommand
+    {
+        public AssetsDockpaneVM VM { get; set; }
+
+        public event EventHandler CanExecuteChanged;
+
+        public AssetsOpenAuthWindow(AssetsDockpaneVM vm)
+        {
+            VM = vm;
+        }
+
+        public bool CanExecute(object parameter)
+        {
+            return true;
+        }
+
+        public void Execute(object parameter)
+        {
+            VM.AuthWindow();
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Windows.Input;
+
+namespace UP42AddIn.ViewModel.Commands
+{
+    public class PreviewCatalogGeomCommand : ICommand
+    {
+        public CatalogDockpaneVM VM { get; set; }
+
+        public event EventHandler CanExecuteChanged;
+
+        public PreviewCatalogGeomCommand(CatalogDockpaneVM vm)
+        {
+            VM = vm;
+        }
+
+        public bool CanExecute(object parameter)
+        {
+            return true;
+        }
+
+        public async void Execute(object parameter)
+        {
+            await VM.PrevisualizeGeometry();
+        }
+    }
+}
