@@ -6,32 +6,26 @@ namespace ArcGIS.Core.CIM
 {
     public class CIMColor
     {
-        public double[] Values { get; set; }
     }
 
     public class CIMStroke
     {
-        public CIMColor Color { get; set; }
-        public double Width { get; set; }
     }
 
     public class CIMSymbol
     {
         public CIMSymbolReference MakeSymbolReference()
         {
-            return new CIMSymbolReference { Symbol = this };
+            return new CIMSymbolReference();
         }
     }
 
     public class CIMPolygonSymbol : CIMSymbol
     {
-        public CIMColor Color { get; set; }
-        public CIMStroke Outline { get; set; }
     }
 
     public class CIMSymbolReference
     {
-        public CIMSymbol Symbol { get; set; }
     }
 
     public class CIMGraphic

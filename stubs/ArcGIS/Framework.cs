@@ -1,5 +1,5 @@
 // Stand-in for the GIS host's framework API (the host program is not rebuilt here): only the
-// types and members that the add-in calls, with the least body that lets its code go on.
+// types and members that the add-in calls, with the least body that lets its code compile.
 using System;
 using System.Threading.Tasks;
 
@@ -71,7 +71,6 @@ namespace ArcGIS.Desktop.Framework.Dialogs
     {
         public static void Show(string messageText)
         {
-            Console.WriteLine(messageText);
         }
     }
 }

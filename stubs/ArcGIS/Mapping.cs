@@ -1,8 +1,7 @@
 // Stand-in for the GIS host's mapping API (the host program is not rebuilt here): only the types
-// and members that the add-in calls, with the least body that lets its code go on.
+// and members that the add-in calls, with the least body that lets its code compile.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using ArcGIS.Core.CIM;
 using ArcGIS.Core.Geometry;
@@ -12,26 +11,21 @@ namespace ArcGIS.Desktop.Mapping
 {
     public interface ILayerContainerEdit
     {
-        List<Layer> Layers { get; }
     }
 
     public class Layer
     {
-        public string Name { get; set; }
     }
 
     public class GroupLayer : Layer, ILayerContainerEdit
     {
-        public List<Layer> Layers { get; } = new List<Layer>();
-
         public IReadOnlyList<Layer> FindLayers(string name, bool recursive)
         {
-            return Layers.FindAll(l => l.Name == name);
+            return new List<Layer>();
         }
 
         public void RemoveLayers(IEnumerable<Layer> layers)
         {
-            Layers.RemoveAll(layers.Contains);
         }
     }
 
@@ -39,28 +33,23 @@ namespace ArcGIS.Desktop.Mapping
     {
         public GraphicElement AddElement(CIMGraphic graphic)
         {
-            return new GraphicElement { Graphic = graphic };
+            return new GraphicElement();
         }
     }
 
     public class Map : ILayerContainerEdit
     {
-        public List<Layer> Layers { get; } = new List<Layer>();
-        public SpatialReference SpatialReference { get; private set; }
-
         public void SetSpatialReference(SpatialReference spatialReference)
         {
-            SpatialReference = spatialReference;
         }
 
         public IReadOnlyList<Layer> FindLayers(string name, bool recursive)
         {
-            return Layers.FindAll(l => l.Name == name);
+            return new List<Layer>();
         }
 
         public void RemoveLayer(Layer layer)
         {
-            Layers.Remove(layer);
         }
     }
 
@@ -76,14 +65,7 @@ namespace ArcGIS.Desktop.Mapping
 
         public IDisposable AddOverlay(Geometry geometry, CIMSymbolReference symbol)
         {
-            return new Overlay();
-        }
-
-        private class Overlay : IDisposable
-        {
-            public void Dispose()
-            {
-            }
+            return null;
         }
     }
 
@@ -102,23 +84,17 @@ namespace ArcGIS.Desktop.Mapping
 
         public T CreateLayer<T>(LayerCreationParams layerParams, ILayerContainerEdit container) where T : Layer, new()
         {
-            T layer = new T { Name = layerParams.Name };
-            container.Layers.Add(layer);
-            return layer;
+            return new T();
         }
 
         public Layer CreateLayer(Uri dataUri, ILayerContainerEdit container)
         {
-            Layer layer = new Layer { Name = System.IO.Path.GetFileName(dataUri.LocalPath) };
-            container.Layers.Add(layer);
-            return layer;
+            return new Layer();
         }
 
         public GroupLayer CreateGroupLayer(ILayerContainerEdit container, int index, string name)
         {
-            GroupLayer layer = new GroupLayer { Name = name };
-            container.Layers.Insert(index, layer);
-            return layer;
+            return new GroupLayer();
         }
     }
 
@@ -135,12 +111,12 @@ namespace ArcGIS.Desktop.Mapping
     public class ColorFactory
     {
         public static ColorFactory Instance { get; } = new ColorFactory();
-        public CIMColor BlueRGB { get; } = new CIMColor { Values = new double[] { 0, 0, 255, 100 } };
-        public CIMColor BlackRGB { get; } = new CIMColor { Values = new double[] { 0, 0, 0, 100 } };
+        public CIMColor BlueRGB { get; } = new CIMColor();
+        public CIMColor BlackRGB { get; } = new CIMColor();
 
         public CIMColor CreateRGBColor(double red, double green, double blue, double alpha = 100)
         {
-            return new CIMColor { Values = new double[] { red, green, blue, alpha } };
+            return new CIMColor();
         }
     }
 
@@ -150,12 +126,12 @@ namespace ArcGIS.Desktop.Mapping
 
         public CIMStroke ConstructStroke(CIMColor color, double width, SimpleLineStyle lineStyle = SimpleLineStyle.Solid)
         {
-            return new CIMStroke { Color = color, Width = width };
+            return new CIMStroke();
         }
 
         public CIMPolygonSymbol ConstructPolygonSymbol(CIMColor color, SimpleFillStyle fillStyle, CIMStroke outline)
         {
-            return new CIMPolygonSymbol { Color = color, Outline = outline };
+            return new CIMPolygonSymbol();
         }
     }
 
@@ -186,12 +162,8 @@ namespace ArcGIS.Desktop.Layouts
 {
     public class GraphicElement
     {
-        public CIMGraphic Graphic { get; set; }
-        public bool LockedAspectRatio { get; private set; }
-
         public void SetLockedAspectRatio(bool locked)
         {
-            LockedAspectRatio = locked;
         }
     }
 }

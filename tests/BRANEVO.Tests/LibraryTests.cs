@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
 using BRANEVO.Endpoints;
 using BRANEVO.Helpers;
@@ -186,12 +188,28 @@ namespace BRANEVO.Tests
         [Fact]
         public async Task CancelEndsTheDownload()
         {
-            var url = (await new UP42StorageEndpoint(SignIn()).DownloadStorageUrl("a1c0e5f2-4b7d-4e21-9c3a-6d8f0b2e1a01")).url;
+            // A loopback responder that sends the headers, then a 100 KB body over about 8 s
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            _ = Task.Run(async () =>
+            {
+                using var stream = (await listener.AcceptTcpClientAsync()).GetStream();
+                await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 102400\r\n\r\n"));
+                for (int i = 0; i < 100; i++)
+                {
+                    await stream.WriteAsync(new byte[1024]);
+                    await Task.Delay(80);
+                }
+            });
             var files = new Files();
-            var download = files.DownloadFile(url, Path.Combine(Directory.CreateTempSubdirectory().FullName, "DIM_AHD_017.zip"));
+            var download = files.DownloadFile($"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/a.zip", Path.Combine(Directory.CreateTempSubdirectory().FullName, "a.zip"));
+            await files.Progressed.Task.WaitAsync(TimeSpan.FromSeconds(30));
             files.CancelDownload();
-            await Assert.ThrowsAsync<WebException>(() => download);
+            var error = await Assert.ThrowsAsync<WebException>(() => download.WaitAsync(TimeSpan.FromSeconds(3)));
+            listener.Stop();
+            Assert.Equal(WebExceptionStatus.RequestCanceled, error.Status);
             Assert.True(files.Completed.Cancelled);
+            Assert.NotNull(files.Completed.Error);
         }
     }
 

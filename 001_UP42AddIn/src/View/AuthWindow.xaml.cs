@@ -12,6 +12,12 @@ namespace UP42AddIn.View
         public AuthWindow()
         {
             InitializeComponent();
+            // The box is cleared with the view model's password, as after a failed sign-in
+            var vm = (AuthWindowVM)DataContext;
+            vm.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "Pkey" && vm.Pkey == "") { PasswordInput.Clear(); }
+            };
         }
 
         // A PasswordBox does not bind, so its password is handed to the view model here

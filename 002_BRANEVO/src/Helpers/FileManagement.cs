@@ -26,12 +26,20 @@ namespace BRANEVO.Helpers
         public async Task DownloadFile(string url, string path)
         {
             DownloadInProgress = true;
-            using (Client = new WebClient())
+            using (Client = new DownloadClient())
             {
                 Client.DownloadFileCompleted += new AsyncCompletedEventHandler(ManageFileCallback);
                 Client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgressCallback);
                 Client.QueryString.Add("path", path);
-                await Client.DownloadFileTaskAsync(new Uri(url), path);
+                try
+                {
+                    await Client.DownloadFileTaskAsync(new Uri(url), path);
+                }
+                catch (WebException ex) when (!DownloadInProgress)
+                {
+                    // Cancelled while the body was flowing: ends as a cancel before the server answers does
+                    throw new WebException(ex.Message, ex, WebExceptionStatus.RequestCanceled, null);
+                }
             }
             DownloadInProgress = false;
         }
@@ -39,7 +47,21 @@ namespace BRANEVO.Helpers
         public void CancelDownload()
         {
             if (!DownloadInProgress) { return; }
+            DownloadInProgress = false;
             Client.CancelAsync();
+            // CancelAsync stops the request only until the server answers; closing the response stops its body
+            ((DownloadClient)Client).Response?.Close();
+        }
+
+        // Keeps the response, so that a cancel also stops a transfer whose body is already flowing
+        private class DownloadClient : WebClient
+        {
+            public WebResponse Response;
+
+            protected override WebResponse GetWebResponse(WebRequest request, IAsyncResult result)
+            {
+                return Response = base.GetWebResponse(request, result);
+            }
         }
 
         public async Task ExtractFiles(string path)

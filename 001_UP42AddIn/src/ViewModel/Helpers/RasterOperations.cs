@@ -1,7 +1,4 @@
 using ArcGIS.Desktop.Core.Geoprocessing;
-using ArcGIS.Desktop.Mapping;
-using ArcGIS.Desktop.Framework.Threading.Tasks;
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
@@ -24,11 +21,8 @@ namespace UP42AddIn.ViewModel.Helpers
             {
                 string output = Path.Combine(folder, Path.GetFileName(Path.GetDirectoryName(set[0])) + "_composite.tif");
                 var parameters = Geoprocessing.MakeValueArray(string.Join(";", set), output);
+                // Its default flags add the output to the map
                 await Geoprocessing.ExecuteToolAsync("management.CompositeBands", parameters);
-                await QueuedTask.Run(() =>
-                {
-                    LayerFactory.Instance.CreateLayer(new Uri(output), MapView.Active.Map);
-                });
             }
         }
     }
