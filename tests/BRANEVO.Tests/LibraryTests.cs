@@ -86,6 +86,11 @@ namespace BRANEVO.Tests
             auth.authClient.refreshToken = signedIn.authClient.refreshToken;
             Assert.Equal(AnaWorkspace, await auth.getWorkspaceId());
             Assert.False(auth.authClient.IsTokenExpired(auth.authClient.accessToken));
+            // A refresh token the server refuses: the password grant signs in again
+            var again = SignIn();
+            again.authClient.accessToken = "eyJhbGciOiJub25lIn0.eyJleHAiOjF9.";
+            again.authClient.refreshToken = "no-such-token";
+            Assert.Equal(AnaWorkspace, await again.getWorkspaceId());
         }
 
         [Fact]
@@ -119,10 +124,14 @@ namespace BRANEVO.Tests
         [Fact]
         public async Task QuicklookIsAnImage()
         {
+            var catalog = new UP42CatalogEndpoint(SignIn());
             var image = new MemoryStream();
-            await (await new UP42CatalogEndpoint(SignIn()).GetPreviewImage("orbisco", "AHD-001")).CopyToAsync(image);
+            await (await catalog.GetPreviewImage("orbisco", "AHD-001")).CopyToAsync(image);
             Assert.True(image.Length > 2048);
             Assert.Equal([0xFF, 0xD8], image.ToArray().Take(2));
+            // An error status is no image
+            var e = await Assert.ThrowsAsync<Exception>(() => catalog.GetPreviewImage("orbisco", "NO-SUCH"));
+            Assert.Contains("404", e.Message);
         }
 
         [Fact]
@@ -137,6 +146,11 @@ namespace BRANEVO.Tests
             Assert.Equal(281.47, estimate.summary.totalSize);
             var placed = await orders.PlaceOrder(AnaWorkspace, order);
             Assert.True(Guid.TryParse(Assert.Single(placed.results).id, out _));
+            // A second area off the image is placed as an error
+            order.featureCollection.features.Add(new OrderFeature { type = "Feature", geometry = Box(0, 0, 1, 1) });
+            var partly = await orders.PlaceOrder(AnaWorkspace, order);
+            Assert.Single(partly.results);
+            Assert.Equal(1, Assert.Single(partly.errors).index);
         }
 
         [Fact]

@@ -331,7 +331,19 @@ namespace UP42AddIn.ViewModel
                 {
                     var targetDownloadPath = Path.Combine(RootFolder, targetFile); //Full path on the disk where the file will be saved
                     StopDownloadVisibility = true;
-                    await storageHandler.DownloadFile(targetUrl, targetDownloadPath);
+                    try
+                    {
+                        await storageHandler.DownloadFile(targetUrl, targetDownloadPath);
+                    }
+                    catch (Exception)
+                    {
+                        // No part of a failed download is kept, so the next run fetches it again
+                        if (File.Exists(targetDownloadPath))
+                        {
+                            File.Delete(targetDownloadPath);
+                        }
+                        throw;
+                    }
                 }
                 else //Asset already exists and then the image list is obtained without downloading it
                 {
@@ -352,12 +364,23 @@ namespace UP42AddIn.ViewModel
                 string targetTgzDownloadPath = Path.Combine(rootFolderPath, targetFile);
 
                 // The folder is created before the download, so the folder's existence alone is
-                // taken to mean the asset is downloaded.
+                // taken to mean the asset is downloaded. A failed download removes it again.
                 if (!Directory.Exists(rootFolderPath))
                 {
                     Directory.CreateDirectory(rootFolderPath);
                     StopDownloadVisibility = true;
-                    await storageHandler.DownloadFile(targetUrl, targetTgzDownloadPath);
+                    try
+                    {
+                        await storageHandler.DownloadFile(targetUrl, targetTgzDownloadPath);
+                    }
+                    catch (Exception)
+                    {
+                        if (Directory.Exists(rootFolderPath))
+                        {
+                            Directory.Delete(rootFolderPath, true);
+                        }
+                        throw;
+                    }
                 }
                 else
                 {

@@ -51,8 +51,8 @@ namespace UP42AddIn.ViewModel
         }
 
         /// <summary>
-        /// Turns the controls off while the attempt runs. Only HttpRequestException is caught and
-        /// reported.
+        /// Turns the controls off while the attempt runs. Any failure is caught and reported, and the
+        /// controls are turned on again.
         /// </summary>
         public async void AuthenticateProject()
         {
@@ -68,13 +68,13 @@ namespace UP42AddIn.ViewModel
                 }
                 await QueuedTask.Run(() =>
                 {
-                    // Needs an active map view. The map is set to WGS84 before any asset is
-                    // loaded.
-                    Map map = MapView.Active.Map;
+                    // The active map view's map, if there is one, is set to WGS84 before any
+                    // asset is loaded.
+                    Map map = MapView.Active?.Map;
 
                     SpRef = SpatialReferenceBuilder.CreateSpatialReference(4326);
 
-                    map.SetSpatialReference(SpRef);
+                    map?.SetSpatialReference(SpRef);
                 });
 
                 // The global endpoint is replaced only after a token is obtained. RenewToken
@@ -91,7 +91,7 @@ namespace UP42AddIn.ViewModel
                 GlobalInstance.AuthSuccess = true;
 
             }
-            catch (HttpRequestException e)
+            catch (Exception e)
             {
                 Proj = "";
                 Pkey = "";

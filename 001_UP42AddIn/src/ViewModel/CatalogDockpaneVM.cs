@@ -361,10 +361,19 @@ namespace UP42AddIn.ViewModel
                 return;
             }
             // A lifted comparison with a null date yields false, so an empty date passes this
-            // check.
+            // check; a new search refuses it below. Paging comes here with the pane turned off,
+            // so a refusal turns it on again.
             if(EndDate < StartDate)
             {
                 GlobalInstance.InfoMessage = "End date should be greater than start date.";
+                InfoWindow();
+                DockpaneEnabled = true;
+                return;
+            }
+            // A new search needs both dates for its date filter; paging does not use them.
+            if (isReloadingBackend && (StartDate == null || EndDate == null))
+            {
+                GlobalInstance.InfoMessage = "Please select a start and an end date.";
                 InfoWindow();
                 return;
             }
@@ -533,13 +542,14 @@ namespace UP42AddIn.ViewModel
                         {
                             if (h.type != "TASKING") //Filter due to discrepancies
                             {
-                                CollectionTitles.Add(h.title);
                                 // Titles are the keys of all three dictionaries, so a duplicate
                                 // title makes Add throw. The catch below reports it, and the lists
-                                // stay filled only up to that entry.
+                                // stay filled only up to that entry. The title is listed last, so
+                                // every listed title has its entries.
                                 HostsDir.Add(h.title, FilterHost(h.providers));
                                 CollectionNamesDir.Add(h.title, h.name);
                                 DataProductsDir.Add(h.title, h.dataProducts);
+                                CollectionTitles.Add(h.title);
                             }
                         }
                     }, TaskCreationOptions.None);
@@ -824,8 +834,14 @@ namespace UP42AddIn.ViewModel
                     // footprint's extent exactly.
                     rasterBitmapElem.SetLockedAspectRatio(false);
                 }
-                catch (Exception)
+                catch (Exception exc)
                 {
+                    // The empty layer goes, the result is unchecked and the map stays where it was
+                    GGL.RemoveLayers(new List<Layer> { QGL });
+                    SelectedCatalogCopy.Selected = false;
+                    GlobalInstance.InfoMessage = $"An error occurred: {exc.Message}";
+                    InfoWindow();
+                    return;
                 }
                 MapView.Active.ZoomTo(polygon);
             }, TaskCreationOptions.None);
@@ -888,6 +904,12 @@ namespace UP42AddIn.ViewModel
             }
             catch (Exception)
             {
+                // A failed or short download is not kept in the cache, so the next request
+                // downloads it again.
+                if (System.IO.File.Exists(pathFile))
+                {
+                    System.IO.File.Delete(pathFile);
+                }
                 // Clearing Selected raises PropertyChanged, so the bound checkbox is unchecked
                 // too.
                 SelectedCatalogResult.Selected = false;

@@ -62,8 +62,16 @@ namespace BRANEVO.Helpers
             }
             catch (HttpRequestException e)
             {
-                var errorObject = JsonConvert.DeserializeObject<dynamic>(await response.Content.ReadAsStringAsync());
-                throw new HttpRequestException($"{errorObject.error.message}", e, e.StatusCode);
+                string message = e.Message;
+                try
+                {
+                    // An error body that is no JSON, or has no error message, keeps the status's own message
+                    message = (string)JsonConvert.DeserializeObject<dynamic>(await response.Content.ReadAsStringAsync()).error.message ?? message;
+                }
+                catch (Exception)
+                {
+                }
+                throw new HttpRequestException(message, e, e.StatusCode);
             }
             catch (Exception e) 
             {
@@ -80,7 +88,9 @@ namespace BRANEVO.Helpers
 
                 string fullUrl = baseUrl + endpoint;
 
-                Stream stream = await httpClient.GetAsync(fullUrl).Result.Content.ReadAsStreamAsync();
+                HttpResponseMessage response = await httpClient.GetAsync(fullUrl);
+                response.EnsureSuccessStatusCode();
+                Stream stream = await response.Content.ReadAsStreamAsync();
                 return stream;
             }
             catch (Exception e)
@@ -112,8 +122,16 @@ namespace BRANEVO.Helpers
             }
             catch (HttpRequestException e)
             {
-                var errorObject = JsonConvert.DeserializeObject<dynamic>(await response.Content.ReadAsStringAsync());
-                throw new HttpRequestException($"{errorObject.error.message}", e, e.StatusCode);
+                string message = e.Message;
+                try
+                {
+                    // An error body that is no JSON, or has no error message, keeps the status's own message
+                    message = (string)JsonConvert.DeserializeObject<dynamic>(await response.Content.ReadAsStringAsync()).error.message ?? message;
+                }
+                catch (Exception)
+                {
+                }
+                throw new HttpRequestException(message, e, e.StatusCode);
             }
             catch (Exception e)
             {
@@ -165,7 +183,15 @@ namespace BRANEVO.Helpers
             // Check if the token is expired and needs a refresh. If yes, request a new access token from the server.
             if (IsTokenExpired(accessToken))
             {
-                await RequestAccessTokenAsync(true);
+                try
+                {
+                    await RequestAccessTokenAsync(true);
+                }
+                catch (HttpRequestException)
+                {
+                    // The refresh token is refused (expired or missing): sign in again with the password
+                    await RequestAccessTokenAsync();
+                }
             }
         }
 
@@ -213,8 +239,16 @@ namespace BRANEVO.Helpers
             }
             catch (HttpRequestException e)
             {
-                var errorObject = JsonConvert.DeserializeObject<dynamic>(await response.Content.ReadAsStringAsync());
-                throw new HttpRequestException($"{errorObject.error_description}", e, e.StatusCode);
+                string message = e.Message;
+                try
+                {
+                    // An error body that is no JSON, or has no description, keeps the status's own message
+                    message = (string)JsonConvert.DeserializeObject<dynamic>(await response.Content.ReadAsStringAsync()).error_description ?? message;
+                }
+                catch (Exception)
+                {
+                }
+                throw new HttpRequestException(message, e, e.StatusCode);
                
             }
             catch (Exception e)

@@ -241,7 +241,7 @@ namespace BRANEVO.Model
         public class OrderPlaceV2Ouput
         {
             public List<ResultsPlace> results { get; set; }
-            public List<Error> errors { get; private set; }
+            public List<Error> errors { get; set; }
 
         }
     }
