@@ -193,7 +193,7 @@ namespace BRANEVO.Tests
             await files.DownloadFile((await new UP42StorageEndpoint(SignIn()).DownloadStorageUrl(id)).url, path);
             await files.Progressed.Task.WaitAsync(TimeSpan.FromSeconds(30));
             Assert.Null(files.Completed.Error);
-            Assert.Equal(path, files.QueryPath);
+            Assert.Equal(path, files.CallbackPath);
             await files.ExtractFiles(path);
             Assert.Equal(Path.Combine(dir, folder), files.Extracted);
             Assert.True(File.Exists(Path.Combine(files.Extracted, image)));
@@ -231,13 +231,13 @@ namespace BRANEVO.Tests
     public class Files : FileManagement
     {
         public AsyncCompletedEventArgs Completed;
-        public string QueryPath;
+        public string CallbackPath;
         public string Extracted;
         public TaskCompletionSource Progressed = new TaskCompletionSource();
 
         public override void ManageFileCallback(object sender, AsyncCompletedEventArgs e)
         {
-            QueryPath = ((WebClient)sender).QueryString["path"];
+            CallbackPath = DownloadPath;
             Completed = e;
         }
 

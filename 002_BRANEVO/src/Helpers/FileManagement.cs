@@ -16,6 +16,8 @@ namespace BRANEVO.Helpers
         private WebClient client;
         public WebClient Client { get => client; set => client = value; }
         public bool DownloadInProgress;
+        // The file being downloaded, for the completed callback; kept off the request, so the link stays as given
+        public string DownloadPath;
 
         public abstract void ManageFileCallback(object sender, AsyncCompletedEventArgs e);
 
@@ -30,7 +32,7 @@ namespace BRANEVO.Helpers
             {
                 Client.DownloadFileCompleted += new AsyncCompletedEventHandler(ManageFileCallback);
                 Client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgressCallback);
-                Client.QueryString.Add("path", path);
+                DownloadPath = path;
                 try
                 {
                     await Client.DownloadFileTaskAsync(new Uri(url), path);

@@ -17,13 +17,11 @@ namespace UP42AddIn.ViewModel.Helpers
         public event AppEvent DownloadProgress;
 
         /// <summary>
-        /// Runs when the download finishes. The file path is read back from the client's query
-        /// string, so it must be set there before the download starts.
+        /// Runs when the download finishes. The file path is the one DownloadFile kept in DownloadPath.
         /// </summary>
         public override async void ManageFileCallback(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
-            WebClient client = (WebClient)sender;
-            string path = client.QueryString["path"];
+            string path = DownloadPath;
             if (e.Error == null)
             {
                 try
