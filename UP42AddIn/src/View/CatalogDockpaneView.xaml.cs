@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace UP42AddIn.View
 {
     /// <summary>
-    /// Interaction logic for CatalogDockpane.xaml
+    /// Interaction logic for CatalogDockpaneView.xaml
     /// </summary>
     public partial class CatalogDockpaneView : UserControl
     {
