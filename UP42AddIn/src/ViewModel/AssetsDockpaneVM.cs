@@ -255,33 +255,33 @@ namespace UP42AddIn.ViewModel
         public void IdentifyDownloadedAssets()
         {
             storageHandler = new Storage();
-            foreach (var currentJob in ProjectAssets)
+            foreach (var listedAsset in ProjectAssets)
             {
-                if (currentJob.name.EndsWith(".zip"))
+                if (listedAsset.name.EndsWith(".zip"))
                 {
-                    var y = currentJob.name.Split('.')[0];
-                    var rootFolder = Path.Combine(RootFolder, y);
+                    var justName = listedAsset.name.Split('.')[0];
+                    var rootFolder = Path.Combine(RootFolder, justName);
 
                     if (Directory.Exists(rootFolder))
                     {
                         storageHandler.GetRasterImages(rootFolder);
                         if (storageHandler.ThumbnailSrc != null)
                         {
-                            currentJob.FileIcon = storageHandler.ThumbnailSrc;
+                            listedAsset.FileIcon = storageHandler.ThumbnailSrc;
                         }
 
                     }
                 }
                 else
                 {
-                    var z = currentJob.id.Substring(0, 6);
-                    var datasetFolder = Path.Combine(RootFolder, z);
+                    var six_id = listedAsset.id.Substring(0, 6);
+                    var datasetFolder = Path.Combine(RootFolder, six_id);
                     if (Directory.Exists(datasetFolder))
                     {
                         storageHandler.GetRasterImages(datasetFolder);
                         if (storageHandler.ThumbnailSrc != null)
                         {
-                            currentJob.FileIcon = storageHandler.ThumbnailSrc;
+                            listedAsset.FileIcon = storageHandler.ThumbnailSrc;
                         }
                     }
                 }
@@ -311,8 +311,8 @@ namespace UP42AddIn.ViewModel
             storageHandler = new Storage();
             storageHandler.DownloadProgress += UpdateDownloadProgress;
             CurrentAssetDownloading = string.Format("Downloading asset {0}\n", targetAsset.name);
-            var job_res = await up42_instance.DownloadStorageUrl(targetAsset.id);
-            var targetUrl = job_res.url;
+            var downloadResponse = await up42_instance.DownloadStorageUrl(targetAsset.id);
+            var targetUrl = downloadResponse.url;
             var targetFile = targetAsset.name;
             // Any name without .zip or .tgz is treated as a tgz archive. For example, "scene"
             // becomes "scene.tgz".
@@ -518,7 +518,7 @@ namespace UP42AddIn.ViewModel
             DockpaneOpacity = 0.3;
             // Stays true only if an exception was caught, so an error message is followed by the
             // "no images" message.
-            bool emptyCurrentJob = true;
+            bool emptyCurrentAsset = true;
             await QueuedTask.Run(async () =>
             {
                 //Get the image list
@@ -528,11 +528,11 @@ namespace UP42AddIn.ViewModel
                     //Create the band combination composition
                     if (storageHandler.ImageList != null)
                     {
-                        List<string[]> MasterList = DimapHandler.GetImageSets(storageHandler.ImageList);
+                        List<string[]> imageSets = DimapHandler.GetImageSets(storageHandler.ImageList);
                         // The size is in bytes. For example, 1,500,000 shows as "1.50 MB".
                         ShowAssetStage = string.Format("Compositing asset of {0:N2} MB to destination folder\n", SelectedAsset.size / Math.Pow(10, 6));
                         ShowAssetStage += string.Format("{0}", RootFolderTarget);
-                        await RasterOperations.ExcecuteRasterOperation(MasterList, "Composite", RootFolderTarget);
+                        await RasterOperations.ExcecuteRasterOperation(imageSets, "Composite", RootFolderTarget);
                     }
                     else
                     {
@@ -546,7 +546,7 @@ namespace UP42AddIn.ViewModel
                     }
 
                     SelectedAsset.Selected = false;
-                    emptyCurrentJob = false;
+                    emptyCurrentAsset = false;
                 }
                 catch (Exception e)
                 {
@@ -554,7 +554,7 @@ namespace UP42AddIn.ViewModel
                     InfoWindow();
                 }
 
-                if (emptyCurrentJob)
+                if (emptyCurrentAsset)
                 {
                     GlobalInstance.InfoMessage = "No images with supported TIF or JP2 format were found in your asset.";
                     InfoWindow();

@@ -332,20 +332,20 @@ namespace UP42AddIn.ViewModel
             }
         }
 
-        public async Task SetMainCursor(int listLength, string next)
+        public async Task SetMainCursor(int listLength, string direction)
         {
-            int PrevCursor = MainListCursor;
+            int newCursor = MainListCursor;
 
             // Moves by one page. With Step 10 and 25 results, Next from 20 gives 30 and Back from
             // 0 gives -10. Both fall outside the list, so the cursor stays and nothing reloads.
-            if (next == "Next") { PrevCursor += Step; }
-            if (next == "Back") { PrevCursor -= Step; }
+            if (direction == "Next") { newCursor += Step; }
+            if (direction == "Back") { newCursor -= Step; }
 
-            if (PrevCursor < 0 || PrevCursor >= listLength)
+            if (newCursor < 0 || newCursor >= listLength)
             {
                 return;
             }
-            else { MainListCursor = PrevCursor; }
+            else { MainListCursor = newCursor; }
 
             DockpaneEnabled = false; 
             // Passing false reuses the results already held in SearchAssetsComplete and only
@@ -679,8 +679,8 @@ namespace UP42AddIn.ViewModel
                     {
                         // Each position is read as [x, y] in WGS84, the GeoJSON longitude-latitude
                         // order, so every position needs at least two values.
-                        MapPoint x = ArcGIS.Core.Internal.Geometry.MapPointBuilder.CreateMapPoint(c[0], c[1]);
-                        aoiMapPoints.Add(x);
+                        MapPoint point = ArcGIS.Core.Internal.Geometry.MapPointBuilder.CreateMapPoint(c[0], c[1]);
+                        aoiMapPoints.Add(point);
                     }
                 }
                 Polygon polygon = PolygonBuilder.CreatePolygon(aoiMapPoints, SpatialReferences.WGS84);
@@ -792,8 +792,8 @@ namespace UP42AddIn.ViewModel
                 {
                     foreach (List<double> c in subLst)
                     {
-                        MapPoint x = ArcGIS.Core.Internal.Geometry.MapPointBuilder.CreateMapPoint(c[0], c[1]);
-                        aoiMapPoints.Add(x);
+                        MapPoint point = ArcGIS.Core.Internal.Geometry.MapPointBuilder.CreateMapPoint(c[0], c[1]);
+                        aoiMapPoints.Add(point);
                     }
                 }
                 Polygon polygon = PolygonBuilder.CreatePolygon(aoiMapPoints, SpatialReferences.WGS84);
@@ -873,13 +873,13 @@ namespace UP42AddIn.ViewModel
                 // existing file is reused without downloading again.
                 if (!System.IO.File.Exists(pathFile))
                 {
-                    using (FileStream FileStream = System.IO.File.Create(pathFile))
-                    using (Stream fileStream = await up42Instance.GetPreviewImage(SelectedCatalogResult.properties.providerName,SelectedCatalogResult.properties.id))
+                    using (FileStream localFile = System.IO.File.Create(pathFile))
+                    using (Stream previewStream = await up42Instance.GetPreviewImage(SelectedCatalogResult.properties.providerName,SelectedCatalogResult.properties.id))
                     {
-                        if (fileStream.CanRead)
+                        if (previewStream.CanRead)
                         {
-                            fileStream.Seek(0, SeekOrigin.Begin);
-                            fileStream.CopyTo(FileStream);
+                            previewStream.Seek(0, SeekOrigin.Begin);
+                            previewStream.CopyTo(localFile);
                         }
                     }
                 }

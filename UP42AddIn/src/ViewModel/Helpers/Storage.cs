@@ -53,9 +53,8 @@ namespace UP42AddIn.ViewModel.Helpers
                     {
                         // For a tgz, the whole folder holding the archive is deleted. For example,
                         // "C:\dl\order\a.tgz" removes "C:\dl\order" and everything in it.
-                        var temp = path.Split('\\');
-                        var temp2 = temp.Take(temp.Count() - 1).ToArray();
-                        var dirToRemove = string.Join("\\", temp2);
+                        var sections = path.Split('\\');
+                        var dirToRemove = string.Join("\\", sections.Take(sections.Count() - 1).ToArray());
                         if (Directory.Exists(dirToRemove))
                         {
                             Directory.Delete(dirToRemove, true);
@@ -80,14 +79,13 @@ namespace UP42AddIn.ViewModel.Helpers
 
         public void GetRasterImages(string path)
         {
-            string imageFolder = path;
-            var obj = new DimapHandler();
-            obj.SearchFiles(imageFolder);
-            ImageList = obj.imageList;
-            if (obj.imageThumbnails != null)
+            var dimapHandler = new DimapHandler();
+            dimapHandler.SearchFiles(path);
+            ImageList = dimapHandler.imageList;
+            if (dimapHandler.imageThumbnails != null)
             {
                 // Only the first thumbnail is kept.
-                ThumbnailSrc = obj.imageThumbnails[0];
+                ThumbnailSrc = dimapHandler.imageThumbnails[0];
             }
         }
 

@@ -37,13 +37,13 @@ namespace UP42AddIn.ViewModel.Helpers
                 return null;
             }
 
-            var cisoidList = new List<MapPoint>();
-            foreach (var cisoid in GlobalInstance.PolygonCoordinates)
+            var points = new List<MapPoint>();
+            foreach (var coordinate in GlobalInstance.PolygonCoordinates)
             {
-                var point = MapPointBuilder.CreateMapPoint(cisoid[0], cisoid[1]);
-                cisoidList.Add(point);
+                var point = MapPointBuilder.CreateMapPoint(coordinate[0], coordinate[1]);
+                points.Add(point);
             }
-            Polygon polygon = PolygonBuilder.CreatePolygon(cisoidList, SpatialReferences.WGS84);
+            Polygon polygon = PolygonBuilder.CreatePolygon(points, SpatialReferences.WGS84);
             return polygon;
         }
 
