@@ -31,10 +31,9 @@ namespace BRANEVO.Endpoints
 
         private CatalogSearchInput ValidateSearchParams(CatalogSearchInput catalogSearchInput)
         {
-			var newCatalogSearchInput = catalogSearchInput;
-			maxLimit = newCatalogSearchInput.limit;
-			newCatalogSearchInput.limit = maxLimit > 100 ? 100 : maxLimit;
-			return newCatalogSearchInput;
+			maxLimit = catalogSearchInput.limit;
+			catalogSearchInput.limit = maxLimit > 100 ? 100 : maxLimit;
+			return catalogSearchInput;
 		}
 
 		public async Task<CollectionsPaginatedListV2> GetCollectionsV2(int pageSize = 85)
@@ -51,10 +50,9 @@ namespace BRANEVO.Endpoints
 		public async Task<CatalogSearchResult> SearchCatalog(CatalogSearchInput catalogSearchParams, string host)
         {
 			CatalogSearchInput validatedSearchParams = ValidateSearchParams(catalogSearchParams);
-			CatalogSearchResult catalogResult = new CatalogSearchResult();
 			string endpoint = string.Format(CATALOG_SEARCH, host);
 			string jsonResponse = await httpClient.PostAsync(endpoint, validatedSearchParams);
-			catalogResult = JsonConvert.DeserializeObject<CatalogSearchResult>(jsonResponse);
+			CatalogSearchResult catalogResult = JsonConvert.DeserializeObject<CatalogSearchResult>(jsonResponse);
 			var currentPage = catalogResult;
 			var totalFeatures = currentPage.features;
 			if (totalFeatures == null)

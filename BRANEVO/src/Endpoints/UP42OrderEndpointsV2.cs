@@ -23,8 +23,7 @@ namespace BRANEVO.Endpoints
 
 		public async Task<OrderEstimateV2Output> EstimateOrder(OrderPayloadV2 orderParams)
 		{
-			string endpoint = ESTIMATE_ORDER;
-			return JsonConvert.DeserializeObject<OrderEstimateV2Output>(await httpClient.PostAsync(endpoint, orderParams));
+			return JsonConvert.DeserializeObject<OrderEstimateV2Output>(await httpClient.PostAsync(ESTIMATE_ORDER, orderParams));
 		}
 
 		public async Task<OrderPlaceV2Ouput>PlaceOrder(string workspaceId, OrderPayloadV2 orderParams)

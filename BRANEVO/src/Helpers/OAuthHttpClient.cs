@@ -90,8 +90,7 @@ namespace BRANEVO.Helpers
 
                 HttpResponseMessage response = await httpClient.GetAsync(fullUrl);
                 response.EnsureSuccessStatusCode();
-                Stream stream = await response.Content.ReadAsStreamAsync();
-                return stream;
+                return await response.Content.ReadAsStreamAsync();
             }
             catch (Exception e)
             {

@@ -425,7 +425,7 @@ namespace UP42AddIn.ViewModel
 
                                 ShowAssetStage = string.Format("Loading asset {1} \n from destination folder:",listedAsset.size / Math.Pow(10, 6),listedAsset.name);
 
-                                ShowAssetStage += string.Format("{0}", RootFolder);
+                                ShowAssetStage += RootFolder;
 
                                 foreach (var image in storageHandler.ImageList)
                                 {
@@ -531,7 +531,7 @@ namespace UP42AddIn.ViewModel
                         List<string[]> imageSets = DimapHandler.GetImageSets(storageHandler.ImageList);
                         // The size is in bytes. For example, 1,500,000 shows as "1.50 MB".
                         ShowAssetStage = string.Format("Compositing asset of {0:N2} MB to destination folder\n", SelectedAsset.size / Math.Pow(10, 6));
-                        ShowAssetStage += string.Format("{0}", RootFolderTarget);
+                        ShowAssetStage += RootFolderTarget;
                         await RasterOperations.ExcecuteRasterOperation(imageSets, "Composite", RootFolderTarget);
                     }
                     else
@@ -573,7 +573,7 @@ namespace UP42AddIn.ViewModel
         /// </summary>
         public void ShowAssetInfo()
         {
-            string text = string.Format("\n", Array.Empty<object>());
+            string text = "\n";
             text += string.Format("{0}:\t\t{1}\n", "ID", SelectedAsset.id);
             text += string.Format("{0}:\t{1}\n", "Name (short)", SelectedAsset.name.Substring(0, Math.Min(20, SelectedAsset.name.Length)));
             if (SelectedAsset.workspaceId != null)

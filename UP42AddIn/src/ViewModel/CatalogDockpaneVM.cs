@@ -31,11 +31,7 @@ namespace UP42AddIn.ViewModel
     public class CatalogDockpaneVM : BaseDockpaneVM
     {
         private string _heading = "Catalog";
-        /// <summary>
-        /// new hides the base Heading, so code holding a BaseDockpaneVM reference reads the base
-        /// member, not this one.
-        /// </summary>
-        public new string Heading
+        public string Heading
         {
             get
             {
@@ -445,8 +441,7 @@ namespace UP42AddIn.ViewModel
                 {
                     try
                     {
-                        CatalogSearchResult executedSearch = await up42Instance.SearchCatalog(searchParams, selectedHost); //The host changes from the chosen collection
-                        CatalogSearch = executedSearch; //Send full result from dropdown
+                        CatalogSearch = await up42Instance.SearchCatalog(searchParams, selectedHost); //The host changes from the chosen collection
                     }
                     catch (Exception exc)
                     {
@@ -593,24 +588,24 @@ namespace UP42AddIn.ViewModel
                 // "PreviewNotAvailable.jpeg" and the URI is empty.
                 string PreviewImagePath = previewImage[0];
                 GlobalInstance.CurrentQuickImagePath = PreviewImagePath;
-                string logMessage = $"\n";
-                logMessage += $"{"Image ID"}: {SelectedCatalogResult.properties.id}\n";
-                logMessage += $"{"Acquisition Date"}: {SelectedCatalogResult.properties.acquisitionDate}\n";
+                string logMessage = "\n";
+                logMessage += $"Image ID: {SelectedCatalogResult.properties.id}\n";
+                logMessage += $"Acquisition Date: {SelectedCatalogResult.properties.acquisitionDate}\n";
                 // Optional properties are listed only when present, while id, acquisition date and
                 // resolution are always written.
                 if (SelectedCatalogResult.properties.cloudCoverage != null)
-                    logMessage += $"{"Cloud Coverage"}: {SelectedCatalogResult.properties.cloudCoverage}\n";
+                    logMessage += $"Cloud Coverage: {SelectedCatalogResult.properties.cloudCoverage}\n";
                 if (SelectedCatalogResult.properties.constellation != null)
-                    logMessage += $"{"Constellation"}: {SelectedCatalogResult.properties.constellation}\n";
+                    logMessage += $"Constellation: {SelectedCatalogResult.properties.constellation}\n";
                 if (SelectedCatalogResult.properties.providerName != null)
-                    logMessage += $"{"Provider"}: {SelectedCatalogResult.properties.providerName}\n";
+                    logMessage += $"Provider: {SelectedCatalogResult.properties.providerName}\n";
                 if (SelectedCatalogResult.properties.collection != null)
-                    logMessage += $"{"Collection"}: {SelectedCatalogResult.properties.collection}\n";
+                    logMessage += $"Collection: {SelectedCatalogResult.properties.collection}\n";
                 if (SelectedCatalogResult.properties.sceneId != null)
-                    logMessage += $"{"SceneId"}: {SelectedCatalogResult.properties.sceneId}\n";
+                    logMessage += $"SceneId: {SelectedCatalogResult.properties.sceneId}\n";
                 if (SelectedCatalogResult.properties.producer != null)
-                    logMessage += $"{"Producer"}: {SelectedCatalogResult.properties.producer}\n";
-                logMessage += $"{"Resolution"}: {SelectedCatalogResult.properties.resolution}\n";
+                    logMessage += $"Producer: {SelectedCatalogResult.properties.producer}\n";
+                logMessage += $"Resolution: {SelectedCatalogResult.properties.resolution}\n";
                 GlobalInstance.InfoMessage = logMessage;
                 CatalogDetailsWindow();
             }
@@ -724,12 +719,12 @@ namespace UP42AddIn.ViewModel
             try
             {
                 // Geometry calculation
-                GlobalInstance.AssetArea = Math.Abs(Math.Round(((Multipart)GlobalInstance.AssetGeom).Area * 1.196 * Math.Pow(10, 4), 2));
+                GlobalInstance.AssetArea = Math.Abs(Math.Round(GlobalInstance.AssetGeom.Area * 1.196 * Math.Pow(10, 4), 2));
                 // Both shapes are simplified first so the intersection works on topologically
                 // valid polygons.
                 var IntersectionGeom = GeometryEngine.Instance.Intersection(GeometryEngine.Instance.SimplifyAsFeature(GlobalInstance.AoiGeom), GeometryEngine.Instance.SimplifyAsFeature(GlobalInstance.AssetGeom)) as Polygon;
                 var CentroidGeom = GeometryEngine.Instance.Centroid(GlobalInstance.AssetGeom);
-                GlobalInstance.IntersectArea = Math.Abs(Math.Round(((Multipart)IntersectionGeom).Area * 1.196 * Math.Pow(10, 4), 2));
+                GlobalInstance.IntersectArea = Math.Abs(Math.Round(IntersectionGeom.Area * 1.196 * Math.Pow(10, 4), 2));
                 // This is the share of the AOI covered by the footprint, in percent: 59.8 of 119.6
                 // gives 50. It is double division, so an AoiArea of zero gives infinity or NaN
                 // rather than an exception.
@@ -743,9 +738,8 @@ namespace UP42AddIn.ViewModel
         }
         public async Task PrevisualizeQuickImage()
         {
-            // Make new object (not to change the original list)
-            CatalogFeature SelectedCatalogCopy = new CatalogFeature();
-            SelectedCatalogCopy = SelectedCatalogResult;
+            // The result selected at the call, kept while the selection may change
+            CatalogFeature SelectedCatalogCopy = SelectedCatalogResult;
 
             // Selected false means the result was unchecked. Its quick-look layer is removed and
             // nothing is downloaded.
@@ -895,9 +889,8 @@ namespace UP42AddIn.ViewModel
                 {
                     if (vFileStream.CanRead)
                     {
-                        byte[] bytes;
-                        bytes = new byte[vFileStream.Length];
-                        vFileStream.Read(bytes, 0, (int)bytes.Length);
+                        byte[] bytes = new byte[vFileStream.Length];
+                        vFileStream.Read(bytes, 0, bytes.Length);
                         base64String = base64String + System.Convert.ToBase64String(bytes);
                     }
                 }
